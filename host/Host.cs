@@ -113,6 +113,7 @@ public static class Host
 
     private static void Splash()
     {
+        View();
         Sounds();
         new GameObject("Splash").AddComponent<SplashscreenLogic>().SplashscreenTime = 2;
     }
@@ -178,6 +179,7 @@ public static class Host
 
     private static void Ending()
     {
+        View();
         Sounds();
         EndingLogic ending = new GameObject("Ending").AddComponent<EndingLogic>();
         ending.ScoreText = Label("ScoreText");
