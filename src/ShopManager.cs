@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Spawns customers at a period that keeps shrinking, hands out random free lines, and shows or
-/// hides the line drop markers.
+/// Spawns customers at a period that shrinks down to MinSpawnPeriod, hands out random free lines,
+/// and shows or hides the line drop markers.
 /// </summary>
 public class ShopManager : MonoBehaviour
 {
@@ -17,6 +17,7 @@ public class ShopManager : MonoBehaviour
     // Timing
     public float SpawnPeriod;
     public float SpawnPeriodDecrement;
+    public float MinSpawnPeriod = 0.5f;
 
     // Customer
     public GameObject CustomerPrefab;
@@ -58,12 +59,15 @@ public class ShopManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs each physics step, so spawning speeds up with the fixed timestep. Nothing stops the
-    /// period from reaching zero or going negative.
+    /// Runs each physics step, so spawning speeds up with the fixed timestep until the period
+    /// reaches MinSpawnPeriod.
     /// </summary>
     public void FixedUpdate()
     {
-        SpawnPeriod -= SpawnPeriodDecrement;
+        if(SpawnPeriod - SpawnPeriodDecrement >= MinSpawnPeriod)
+        {
+            SpawnPeriod -= SpawnPeriodDecrement;
+        }
     }
 
     public GameObject[] GetPreviousWaypointsObj()

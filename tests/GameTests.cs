@@ -75,6 +75,13 @@ public class GameTests
         Assert.True(Vector3.Distance(line.GetPlacePosition(0), customer.transform.position) < 0.1f);
         Assert.True(customer.hasProduct);
         Assert.True(ProductOf(customer));
+
+        // However fast the period shrinks, customers keep coming at most every half second.
+        Find<ShopManager>("Manager").SpawnPeriodDecrement = 0.1f;
+        Do("wait 3");
+        int before = Customers().Length;
+        Do("wait 1");
+        Assert.InRange(Customers().Length - before, 1, 3);
     }
 
     [Fact]
