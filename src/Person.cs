@@ -71,7 +71,7 @@ public class Person : MonoBehaviour
 
         ReceiveProduct(ShopManager.ReturnRandomProduct());
         MoveNext();
-        StartCoroutine(CheckServiceAmount());
+        StartCoroutine(CheckForMissingLine());
     }
 
     // Update is called once per frame
@@ -269,7 +269,7 @@ public class Person : MonoBehaviour
     /// Checks on a fixed period for a customer left with no line, such as one dropped outside any
     /// line. Customers that are walking, choosing a line or held are skipped.
     /// </summary>
-    private IEnumerator CheckServiceAmount()
+    private IEnumerator CheckForMissingLine()
     {
         while(true)
         {
